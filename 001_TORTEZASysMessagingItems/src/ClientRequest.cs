@@ -1,0 +1,37 @@
+using TORTEZA.SysMessagingItems;
+
+
+namespace TORTEZA.SysMessagingItems
+{
+    /// <summary>
+    /// Holds only constant tags; each starts with a colon, and the region name says they identify
+    /// the client request folder name.
+    /// </summary>
+    public class ClientRequest
+    {
+
+        #region constants
+
+        #region Extensions to identify the Client Request folder name
+
+        public const string INDEX = ":INDEX";
+        public const string RESET = ":ResetVariables";
+        public const string LOAD_DLL = ":LoadDll";
+        public const string SEARCH = ":Search";
+        public const string CREATE = ":CreateInstance";
+        public const string IS_INSTANTIATED = ":IsSearchObjectInstantiated";
+        public const string GETLIST_OF_FIELDS = ":GetListOfFieldsForIndexing";
+        public const string GETLIST_FROM_XML = ":GetDllNameAndCategoryFromXmlFile";
+        #endregion
+
+        /// <summary>
+        /// PARAMS sits outside the folder-name region, so it marks parameters rather than naming a
+        /// request.
+        /// </summary>
+        public const string PARAMS = ":PARAMS";
+
+        #endregion
+
+    }
+
+}
