@@ -175,8 +175,10 @@ namespace TORTEZA.MsgEngine
             {
                 m_dTblFolders.Columns.Add("Folder ID", typeof(string));
             }
+            m_dTblFolders.PrimaryKey = new DataColumn[] { m_dTblFolders.Columns["Folder ID"] };
             m_FolderObj = new ArrayList();
             m_ScannedFolders = new Dictionary<string, FolderEntry>();
+            eUpdatePercentage += delegate (int p_iPercent) { if (eGetPercentage != null) eGetPercentage(p_iPercent); };
         }
         #endregion
 
@@ -463,6 +465,8 @@ namespace TORTEZA.MsgEngine
                 l_strUniqueFolderId = l_strFolderPath;
                 l_strUniqueFolderId = RemoveInvalidChar(l_strUniqueFolderId);
                 p_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + l_strUniqueFolderId + FOLDER_PATH_SEP;
+                m_dTblFolders.Rows.Add(l_objFolderId.m_strFolderID);
+                m_FolderObj.Add(p_objFolder);
                 if (this.eGetFolder != null)
                     this.eGetFolder(p_objFolder);
 
@@ -539,7 +543,8 @@ namespace TORTEZA.MsgEngine
         {
             try
             {
-                ExtensionList.Add(".msg");
+                if (!ExtensionList.Contains(".msg"))
+                    ExtensionList.Add(".msg");
                 string[] f_Args = null;
                 string f_ExtList = String.Empty;
 
@@ -814,6 +819,8 @@ namespace TORTEZA.MsgEngine
 
                 if (!m_ScannedFolders.ContainsKey(l_sUnqFolderID))
                     m_ScannedFolders.Add(l_sUnqFolderID, l_Entry);
+                m_dTblFolders.Rows.Add(l_objFolderId.m_strFolderID);
+                m_FolderObj.Add(l_objFolder);
 
 
                 if (this.eGetFolder != null)
@@ -1107,7 +1114,7 @@ namespace TORTEZA.MsgEngine
                 else//to retrieve items from real folder
                 {
 
-                    GetScannedFolderItems(p_objFolderId);
+                    l_uiMailCount = (uint)GetScannedFolderItems(p_objFolderId);
 
                     if (eFolderItemsCompletion != null)
                     {
@@ -2098,7 +2105,7 @@ namespace TORTEZA.MsgEngine
 
                             try
                             {
-                                if (l_AttachObj.AsArray == null && File.Exists(l_AttachObj.Attachment_Path))
+                                if (l_AttachObj.AsArray == null && File.Exists(l_AttachObj.Attachment_Path) && !(m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter))
                                     l_AttachObj.AsArray = File.ReadAllBytes(l_AttachObj.Attachment_Path);
                             }
                             catch (Exception ex)
@@ -3153,8 +3160,11 @@ namespace TORTEZA.MsgEngine
             {
                 p_objMail = GetMail(p_objGetParams, p_objMailID);
                 if (p_objMail != null)
+                {
+                    l_iCount++;
                     if (this.eGetMail != null)
                         this.eGetMail(p_objMail);
+                }
             }
             return l_iCount;
         }
