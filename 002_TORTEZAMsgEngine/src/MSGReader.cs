@@ -126,6 +126,24 @@ namespace TORTEZA.MsgEngine
             {
                 m_dTblFolders.Columns.Add("Folder ID", typeof(string));
             }
+            m_dTblFolders.PrimaryKey = new DataColumn[] { m_dTblFolders.Columns["Folder ID"] };
+            try
+            {
+                //the restored mailbox and folders, registered as the scan does
+                m_mailBoxId = m_Mailbox.m_objMailboxID;
+                foreach (FolderEntry l_Entry in m_ScannedFolders.Values)
+                {
+                    if (l_Entry.folder != null)
+                    {
+                        m_dTblFolders.Rows.Add(l_Entry.folder.m_objFolderID.m_strFolderID);
+                        m_FolderObj.Add(l_Entry.folder);
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                m_objMSGAnalyserReaderLogger.LogError(CLASS_NAME, "MSGReader", ex.Message);
+            }
         }
 
         /// <summary>
@@ -469,9 +487,16 @@ namespace TORTEZA.MsgEngine
                 m_FolderObj.Add(p_objFolder);
                 if (this.eGetFolder != null)
                     this.eGetFolder(p_objFolder);
+                //register the folder, its entry path being the file itself, so the on-demand calls find it
+                FolderEntry l_Entry = new FolderEntry();
+                l_Entry.folder = p_objFolder;
+                l_Entry.FolderPath = m_strMSGFolderPathForMSG;
+                l_Entry.folderEntryPath = p_objFolder.m_folderPath;
+                m_ScannedFolders[l_objFolderId.GetUniqueFolderID()] = l_Entry;
 
                 MailID p_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, Guid.NewGuid().ToString());
                 p_objMail = getMailObj(p_objMailId, p_objFolder.m_folderPath, m_strMSGFolderPathForMSG, true, true,false,0);
+                l_Entry.MailList.Add(p_objMailId.GetUniqueID(), m_strMSGFolderPathForMSG);
                 if (this.eUpdatePercentage != null)
                     this.eUpdatePercentage(100);
                 // if we have to stop process.

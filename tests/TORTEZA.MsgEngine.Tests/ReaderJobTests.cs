@@ -91,6 +91,13 @@ namespace TORTEZA.MsgEngine.Tests
             Assert.True(l_objImage.Hidden);
             Assert.Equal(100, l_objSeen.Progress.Last());
 
+            Mail l_objAsked = l_objReader.GetMail(l_objMail.m_objMailID);
+            Assert.Equal("Quarterly report", l_objAsked.Subject);
+            Assert.Equal(l_objMail.MD5, l_objAsked.MD5);
+            Attachment l_objNotes = l_objReader.GetAttachment(((Attachment)l_objMail.Attachments[0]).Attachment_ID);
+            Assert.Equal("notes.txt", l_objNotes.FileName);
+            Assert.Equal(TestMessages.NOTES, l_objNotes.AsArray);
+
             string l_strText = Path.Combine(l_strFolder, "notes.txt");
             File.WriteAllText(l_strText, "not a mail");
             l_objReader = TestMessages.OpenReader(l_strText, TestMessages.NewFolder());
