@@ -587,12 +587,12 @@ namespace TORTEZA.MsgEngine
                         {
                             if (!String.IsNullOrEmpty(l_sExt))
                             {
-                                if (!ExtensionList.Contains(l_sExt))
+                                if (!ExtensionList.Contains(l_sExt.ToLower()))
                                     ExtensionList.Add(l_sExt.ToLower());
                             }
                         }
                     }
-                    else if (!ExtensionList.Contains(f_ExtList))
+                    else if (!ExtensionList.Contains(f_ExtList.ToLower()))
                         ExtensionList.Add(f_ExtList.ToLower());
                 }
             }
@@ -943,8 +943,9 @@ namespace TORTEZA.MsgEngine
                 else
                     throw new Exception("Folder id not found.");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                m_objMSGAnalyserReaderLogger.LogError(CLASS_NAME, "ProcessMail", ex.Message);
             }
             return p_objMail;
         }
@@ -974,7 +975,6 @@ namespace TORTEZA.MsgEngine
             string l_sUnqMailID = null;
             try
             {
-                string tmpFilePath = "";
                 l_s_FolderId = p_objAttachmentId.m_objItemID.m_objFolderID.GetUniqueFolderID();
                 l_sUnqMailID = ((MailID)p_objAttachmentId.m_objItemID).GetUniqueID();
                 int attachmentNumber = short.Parse(p_objAttachmentId.m_strAttachmentID);
@@ -986,10 +986,10 @@ namespace TORTEZA.MsgEngine
                         if (m_ScannedFolders[l_s_FolderId].MailList != null && m_ScannedFolders[l_s_FolderId].MailList.ContainsKey(l_sUnqMailID))//Check has file folder
                             p_objMail = getMailObj((MailID)p_objAttachmentId.m_objItemID, l_entry.folderEntryPath, l_entry.MailList[l_sUnqMailID], false, false, true, attachmentNumber);
                         else
-                            p_objMail = getMailObj(Path.Combine(tmpFilePath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                            p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
                     }
                     else if (m_ScannedFolders.TryGetValue(p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, out l_entry))
-                        p_objMail = getMailObj(Path.Combine(tmpFilePath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                        p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
                 }
                 else
                     throw new Exception("Folder id not found.");
@@ -1465,6 +1465,8 @@ namespace TORTEZA.MsgEngine
                         }
                         catch (Exception)
                         {
+                            //a failed copy or read is handled below, as for any other path
+                            throw;
                         }
                     }
                     else
@@ -1814,7 +1816,7 @@ namespace TORTEZA.MsgEngine
                                     }
                                     else
                                     {
-                                        l_TempMailObj.To = l_TempMailObj.To + l_objMapiRecipient.DisplayName;
+                                        l_TempMailObj.To = l_TempMailObj.To + l_objMapiRecipient.DisplayName + "; ";
                                     }
                                 }
                                 if (String.IsNullOrEmpty(l_TempMailObj.To))
@@ -3094,7 +3096,7 @@ namespace TORTEZA.MsgEngine
                 }
                 l_Stream = null;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -3242,10 +3244,11 @@ namespace TORTEZA.MsgEngine
                 else//to retrieve items from real folder
                 {
 #pragma warning disable 612, 618
-                    if (m_ObjScanType == ScanType.DEFERRED)
+                    if (m_ObjScanType == ScanType.DEFERRED && m_ScannedFolders[m_strFolderId.GetUniqueFolderID()].MailList.Count == 0)
 #pragma warning restore 612, 618
                     {
-                        ScanFolderMails(m_strFolderId.GetUniqueFolderID(), m_ScannedFolders[m_strFolderId.GetUniqueFolderID()]);
+                        ScanFolderMails(m_strFolderId.GetUniqueFolderID(), m_ScannedFolders[m_strFolderId.GetUniqueFolderID()], ExtensionList);
+                        l_uiMailCount = (uint)m_ScannedFolders[m_strFolderId.GetUniqueFolderID()].MailList.Count;
                     }
                     else
                     {

@@ -138,6 +138,11 @@ namespace TORTEZA.MsgEngine.Tests
         {
             string l_strFolder = TestMessages.NewFolder();
             TestMessages.WriteMsg(l_strFolder, "a.msg", "Mail A", SENT_ON);
+            MimeMessage l_objEml = new MimeMessage();
+            l_objEml.From.Add(new MailboxAddress("Ann", "ann@example.com"));
+            l_objEml.Subject = "Mail C";
+            l_objEml.Body = new TextPart("plain") { Text = "eml body" };
+            l_objEml.WriteTo(Path.Combine(l_strFolder, "c.eml"));
             MSGReader l_objReader = TestMessages.OpenReader(l_strFolder, TestMessages.NewFolder());
             Seen l_objSeen = new Seen(l_objReader);
 
@@ -145,9 +150,11 @@ namespace TORTEZA.MsgEngine.Tests
             Assert.Empty(l_objSeen.Mails);
 
             FolderID l_objFolderId = l_objSeen.Folders.Single().m_objFolderID;
-            l_objReader.GetFolderItems(new GetParams(), l_objFolderId);
-            Assert.Equal("Mail A", l_objSeen.Mails.Single().Subject);
+            Assert.Equal(2u, l_objReader.GetFolderItems(new GetParams(), l_objFolderId));
+            Assert.Equal(new[] { "Mail A", "Mail C" }, l_objSeen.Mails.Select(m => m.Subject).OrderBy(s => s));
             Assert.Same(l_objFolderId, l_objSeen.Completions.Single().m_objFolderID);
+            Assert.Equal(2u, l_objReader.GetFolderItems(new GetParams(), l_objFolderId));
+            Assert.Equal(new uint[] { 2, 2 }, l_objSeen.Completions.Select(c => c.m_uiFolderItemsCnt));
         }
 
         [Fact]
@@ -218,6 +225,7 @@ namespace TORTEZA.MsgEngine.Tests
             l_objReader.Scan(new ScanParams());
             string l_strState = Path.Combine(l_strOut, "reader.bin");
             Assert.True(l_objReader.Serialize(l_strState));
+            Assert.False(l_objReader.Serialize(Path.Combine(l_strOut, "no such folder", "reader.bin")));
 
             MSGReader l_objRestored = TestMessages.OpenReader(l_strRoot, l_strOut);
             Assert.True(l_objRestored.DeSerialize(l_strState));
@@ -259,6 +267,10 @@ namespace TORTEZA.MsgEngine.Tests
             l_objBuilder.Attachments.Add("doc.txt", TestMessages.NOTES);
             l_objMime.Body = l_objBuilder.ToMessageBody();
             l_objMime.WriteTo(Path.Combine(l_strFolder, "mime.msg"));
+            string l_strLongFolder = Path.Combine(l_strFolder, new string('d', 100), new string('e', 100));
+            Directory.CreateDirectory(l_strLongFolder);
+            l_objMime.Subject = "Saved as mime at a long path";
+            l_objMime.WriteTo(Path.Combine(l_strLongFolder, "mime.msg"));
             MSGReader l_objReader = TestMessages.OpenReader(l_strFolder, TestMessages.NewFolder());
             Seen l_objSeen = new Seen(l_objReader);
 
@@ -269,6 +281,7 @@ namespace TORTEZA.MsgEngine.Tests
             Assert.Equal("Bob <bob@example.com>", l_objMimeMail.To);
             Assert.Equal("mime body", l_objMimeMail.Body.Trim());
             Assert.Equal(TestMessages.NOTES, ((Attachment)l_objMimeMail.Attachments.Cast<Attachment>().Single()).AsArray);
+            Assert.Contains(l_objSeen.Mails, m => m.Subject == "Saved as mime at a long path");
             Mail l_objMsgMail = l_objSeen.Mails.Single(m => m.Subject == "Mail A");
             Attachment l_objEml = (Attachment)l_objMsgMail.Attachments[2];
             Attachment l_objMsg = (Attachment)l_objMsgMail.Attachments[3];
