@@ -1929,9 +1929,9 @@ namespace TORTEZA.MsgEngine
 
                                 try
                                 {
-                                    l_AttachObj.ContentID = l_attachment.GetPropertyString(923926558L);
+                                    l_AttachObj.ContentID = l_attachment.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID);
                                     if (string.IsNullOrEmpty(l_AttachObj.ContentID))
-                                        l_AttachObj.ContentID = l_attachment.GetPropertyString(923926559L);
+                                        l_AttachObj.ContentID = l_attachment.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W);
 
                                     if (!string.IsNullOrEmpty(l_AttachObj.ContentID))
                                         l_AttachObj.Hidden = true;
@@ -2111,7 +2111,7 @@ namespace TORTEZA.MsgEngine
                                 if (String.IsNullOrEmpty(l_AttachObj.ContentID) && IsInlineAttachment(l_attachment, p_asposeMailObj.BodyType))
                                 {
                                     l_AttachObj.Hidden = true;
-                                    l_AttachObj.ContentID = l_attachment.GetPropertyString(923926559L);
+                                    l_AttachObj.ContentID = l_attachment.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W);
                                 }
 
                                 try
