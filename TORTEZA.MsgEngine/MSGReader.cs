@@ -575,7 +575,7 @@ namespace TORTEZA.MsgEngine
 
                 if (ConfigurationManager.AppSettings["ScanFileExt"] != null)
                 {
-                    f_ExtList = ConfigurationManager.AppSettings["ScanFileExt"].ToString();
+                    f_ExtList = ConfigurationManager.AppSettings["ScanFileExt"];
                 }
                 if (f_ExtList != null && !string.IsNullOrEmpty(f_ExtList))
                 {
@@ -995,7 +995,7 @@ namespace TORTEZA.MsgEngine
                     throw new Exception("Folder id not found.");
                 if (p_objMail != null)
                 {
-                    p_objAttachment = (Attachment)((p_objMail.Attachments))[attachmentNumber];
+                    p_objAttachment = (Attachment)p_objMail.Attachments[attachmentNumber];
                 }
                 else
                     return null;
@@ -1112,7 +1112,7 @@ namespace TORTEZA.MsgEngine
                                     break;
                                 }
                                 p_objMail = getMailObj(msgFiles[i], l_objMessageId.m_strFolderID, true);
-                                if (!m_strCurrentFolderID.Equals(l_objMessageId.m_strFolderID.ToString()))
+                                if (!m_strCurrentFolderID.Equals(l_objMessageId.m_strFolderID))
                                 {
                                     l_uiMailCount = 0;
                                     break;
@@ -1359,7 +1359,7 @@ namespace TORTEZA.MsgEngine
                     catch (Exception ex)
                     {
                         m_objMSGAnalyserReaderLogger.LogInformation(ex.Message);
-                        m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace.ToString());
+                        m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace);
                     }
                 }
                 else
@@ -1375,7 +1375,7 @@ namespace TORTEZA.MsgEngine
                             catch (Exception ex)
                             {
                                 m_objMSGAnalyserReaderLogger.LogInformation(ex.Message);
-                                m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace.ToString());
+                                m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace);
                             }
                         }
                     }
@@ -1619,7 +1619,7 @@ namespace TORTEZA.MsgEngine
                         catch (Exception ex)
                         {
                             m_objMSGAnalyserReaderLogger.LogInformation(ex.Message);
-                            m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace.ToString());
+                            m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace);
                         }
                     }
                     else
@@ -1635,7 +1635,7 @@ namespace TORTEZA.MsgEngine
                                 catch (Exception ex)
                                 {
                                     m_objMSGAnalyserReaderLogger.LogInformation(ex.Message);
-                                    m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace.ToString());
+                                    m_objMSGAnalyserReaderLogger.LogInformation(ex.StackTrace);
                                 }
                             }
                         }
@@ -1795,7 +1795,7 @@ namespace TORTEZA.MsgEngine
                             MapiRecipient l_objMapiRecipient = l_recipient;
                             if (l_objMapiRecipient.RecipientType == MapiRecipientType.MAPI_TO)
                             {
-                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.ToString().Trim().Equals(l_objMapiRecipient.DisplayName.ToString().Trim()))
+                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.Trim().Equals(l_objMapiRecipient.DisplayName.Trim()))
                                     l_TempMailObj.To = l_TempMailObj.To + l_objMapiRecipient.DisplayName + " <" + l_objMapiRecipient.EmailAddress + ">; ";
                                 else if (!string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress))
                                 {
@@ -1833,7 +1833,7 @@ namespace TORTEZA.MsgEngine
                             }
                             if (l_objMapiRecipient.RecipientType == MapiRecipientType.MAPI_CC)
                             {
-                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.ToString().Trim().Equals(l_objMapiRecipient.DisplayName.ToString().Trim()))
+                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.Trim().Equals(l_objMapiRecipient.DisplayName.Trim()))
                                     l_TempMailObj.CC = l_TempMailObj.CC + l_objMapiRecipient.DisplayName + " <"
                                         + l_objMapiRecipient.EmailAddress + ">; ";
                                 else if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName))
@@ -1843,7 +1843,7 @@ namespace TORTEZA.MsgEngine
                             }
                             if (l_objMapiRecipient.RecipientType == MapiRecipientType.MAPI_BCC)
                             {
-                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.ToString().Trim().Equals(l_objMapiRecipient.DisplayName.ToString().Trim()))
+                                if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.Trim().Equals(l_objMapiRecipient.DisplayName.Trim()))
                                     l_TempMailObj.BCC = l_TempMailObj.BCC + l_objMapiRecipient.DisplayName + " <"
                                         + l_objMapiRecipient.EmailAddress + ">; ";
                                 else if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName))
@@ -1906,7 +1906,7 @@ namespace TORTEZA.MsgEngine
                             l_AttachObj = new Attachment();
                             l_iAttachmentNumber++;
                             //For Attachment request, only want attachment count. no need to go further
-                            if (pIsGetAttachment && l_iAttachmentNumber != (pattachmentNumber))
+                            if (pIsGetAttachment && l_iAttachmentNumber != pattachmentNumber)
                             {
                                 l_Count++;
                                 l_TempMailObj.Attachments.Add(l_AttachObj);
@@ -2392,9 +2392,8 @@ namespace TORTEZA.MsgEngine
                     if (!String.IsNullOrEmpty(l_PriorityTxt))
                     {
 
-                        l_PriorityTxt = l_PriorityTxt.ToLower();
                         l_PriorityTxt = l_PriorityTxt.ToLower().Replace(" ", "");
-                        switch (l_PriorityTxt.ToLower())
+                        switch (l_PriorityTxt)
                         {
 
                             case "1(highest)":
@@ -2759,7 +2758,7 @@ namespace TORTEZA.MsgEngine
                         {
                             if (m_dTblFolders.Rows[i]["Folder ID"] != DBNull.Value && (string)m_dTblFolders.Rows[i]["Folder ID"] == p_strFolderID)
                             {
-                                p_FolderObj = (Folder)(m_FolderObj[i]);
+                                p_FolderObj = (Folder)m_FolderObj[i];
                                 return true;
                             }
                         }
