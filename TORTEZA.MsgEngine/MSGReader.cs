@@ -441,7 +441,7 @@ namespace TORTEZA.MsgEngine
             Mail p_objMail = null;
             FolderID l_objFolderId = null;
             string l_strFolderPath = null;
-            string l_strUniqueFolderId = null;
+            string l_strValidFolderPath = null;
             string l_strExtension = null;
             bool l_bIsValidExtension = false;
             try
@@ -480,9 +480,8 @@ namespace TORTEZA.MsgEngine
                 p_objFolder = new SysMessagingItems.Folder(l_objFolderId, m_Mailbox.m_strMailboxName, m_Mailbox.m_objMailboxID.m_strMailboxID, l_strFolderPath);
                 p_objFolder.m_FolderType = FolderType.generalfolder;
                 //get folder path and create Folder obj
-                l_strUniqueFolderId = l_strFolderPath;
-                l_strUniqueFolderId = RemoveInvalidChar(l_strUniqueFolderId);
-                p_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + l_strUniqueFolderId + FOLDER_PATH_SEP;
+                l_strValidFolderPath = RemoveInvalidChar(l_strFolderPath);
+                p_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + l_strValidFolderPath + FOLDER_PATH_SEP;
                 m_dTblFolders.Rows.Add(l_objFolderId.m_strFolderID);
                 m_FolderObj.Add(p_objFolder);
                 if (this.eGetFolder != null)
@@ -735,8 +734,7 @@ namespace TORTEZA.MsgEngine
 
                         try
                         {
-                            Guid l_gId = Guid.NewGuid();
-                            l_strMailID = l_gId.ToString();
+                            l_strMailID = Guid.NewGuid().ToString();
                             MailID l_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, l_strMailID);
                             l_strKey = l_objMailId.GetUniqueID();
                             getMailObj(l_objMailId, FolderPath.folderEntryPath, f_MsgFiles[i], true, true,false,0);
@@ -823,8 +821,7 @@ namespace TORTEZA.MsgEngine
                     }
                     else
                     {
-                        string currentMailboxName = "";
-                        currentMailboxName = m_Mailbox.m_strMailboxName;
+                        string currentMailboxName = m_Mailbox.m_strMailboxName;
                         currentMailboxName = currentMailboxName.Replace("(MailBox)", "");
                         currentMailboxName = FolderPath.Replace(currentMailboxName + "\\", "");
                         l_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + currentMailboxName;
@@ -1220,7 +1217,6 @@ namespace TORTEZA.MsgEngine
         {
             Mail l_MailObj = null;
             MapiMessage l_asposeMailObj = null;
-            Aspose.Email.License l_asposeLic = new Aspose.Email.License();
             byte[] l_strMsgArray = null;
             bool IsMailFilterapplied = false;
             SysReader2CommanMethods l_objSysReader2Common = null;
@@ -1436,7 +1432,6 @@ namespace TORTEZA.MsgEngine
             m_objMSGAnalyserReaderLogger.LogInformation("---in getMailObj");
             Mail l_MailObj = null;
             MapiMessage l_asposeMailObj = null;
-            Aspose.Email.License l_asposeLic = new Aspose.Email.License();
             byte[] l_strMsgArray = null;
             MailManipulator l_mailMan = null;
             string l_strMimeText = null;
@@ -1790,9 +1785,8 @@ namespace TORTEZA.MsgEngine
 
                     try
                     {
-                        foreach (MapiRecipient l_recipient in p_asposeMailObj.Recipients)
+                        foreach (MapiRecipient l_objMapiRecipient in p_asposeMailObj.Recipients)
                         {
-                            MapiRecipient l_objMapiRecipient = l_recipient;
                             if (l_objMapiRecipient.RecipientType == MapiRecipientType.MAPI_TO)
                             {
                                 if (!string.IsNullOrEmpty(l_objMapiRecipient.DisplayName) && !string.IsNullOrEmpty(l_objMapiRecipient.EmailAddress) && l_objMapiRecipient.EmailAddress.Contains("@") && !l_objMapiRecipient.EmailAddress.Trim().Equals(l_objMapiRecipient.DisplayName.Trim()))
@@ -1810,9 +1804,7 @@ namespace TORTEZA.MsgEngine
                                 {
                                     if (l_objMapiRecipient.DisplayName.Contains(@"@"))
                                     {
-                                        string to = string.Empty;
-                                        to = l_objMapiRecipient.DisplayName;
-                                        l_TempMailObj.To = l_TempMailObj.To + to + ";";
+                                        l_TempMailObj.To = l_TempMailObj.To + l_objMapiRecipient.DisplayName + ";";
                                     }
                                     else
                                     {
@@ -2502,7 +2494,6 @@ namespace TORTEZA.MsgEngine
           
                         l_objAttachment.FileName = l_strAttFileName;
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                        l_strAttachment = null;
                         l_strAttachment = p_chilkatMailObj.GetAttachmentData(l_Count);
                         //Mail filter implementation.
                         if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
@@ -2564,7 +2555,6 @@ namespace TORTEZA.MsgEngine
 
                         //Get Attachment
                         String l_strAttFileName = p_chilkatMailObj.GetRelatedFilename(l_Count);
-                        l_strAttachment = null;
                         l_strAttachment = p_chilkatMailObj.GetRelatedData(l_Count);
                         l_objAttachment.FileName = l_strAttFileName;
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
@@ -3066,15 +3056,13 @@ namespace TORTEZA.MsgEngine
         {
             System.IO.Stream l_Stream = null;
             BinaryFormatter l_BFormatter = null;
-            string l_strPath = null;
             try
             {
                 if (m_bStopProcess)
                     return false;
 
                 l_BFormatter = new BinaryFormatter();
-                l_strPath = p_strSerialiseFilePath;
-                l_Stream = File.Open(l_strPath, FileMode.Create);
+                l_Stream = File.Open(p_strSerialiseFilePath, FileMode.Create);
 
                 l_BFormatter.Serialize(l_Stream, m_ReaderGuid);
                 l_BFormatter.Serialize(l_Stream, m_strMSGFolderPathForMSG);
@@ -3108,7 +3096,6 @@ namespace TORTEZA.MsgEngine
             string strMethodName = "DeSerialize";
             FileStream l_Stream = null;
             BinaryFormatter l_BFormatter = null;
-            string l_strPath = null;
             try
             {
                 m_objMSGAnalyserReaderLogger.LogInformation("In DeSerialize Method.");
@@ -3117,8 +3104,7 @@ namespace TORTEZA.MsgEngine
                 {
                     return false;
                 }
-                l_strPath = p_strDeSerialiseFilePath;
-                l_Stream = File.Open(l_strPath, FileMode.Open);
+                l_Stream = File.Open(p_strDeSerialiseFilePath, FileMode.Open);
                 m_ReaderGuid = (Guid)l_BFormatter.Deserialize(l_Stream);
                 m_strMSGFolderPathForMSG = (string)l_BFormatter.Deserialize(l_Stream);
                 string l_destination = (string)l_BFormatter.Deserialize(l_Stream);
@@ -3141,7 +3127,6 @@ namespace TORTEZA.MsgEngine
                 }
                 l_Stream = null;
                 l_BFormatter = null;
-                l_strPath = null;
             }
         }
 
