@@ -69,7 +69,7 @@ namespace TORTEZA.MsgEngine
         protected ArrayList m_FolderObj;
         private Dictionary<string, FolderEntry> m_ScannedFolders;
         private string ASPOSE_LIC_NAME;
-        private ScanParams m_ScamParams;
+        private ScanParams m_ScanParams;
         private GetParams m_objGetParams;
         private List<string> ExtensionList = new List<string>();
 
@@ -359,7 +359,7 @@ namespace TORTEZA.MsgEngine
                 if (ConfigurationManager.AppSettings["ALF_name"] != null)
                     ASPOSE_LIC_NAME = ConfigurationManager.AppSettings["ALF_name"];
 
-                m_ScamParams = p_objScanParams;
+                m_ScanParams = p_objScanParams;
 #pragma warning disable 612, 618
                 m_ObjScanType = p_objScanParams.m_objScanType;
 #pragma warning restore 612, 618
@@ -423,8 +423,8 @@ namespace TORTEZA.MsgEngine
             }
             finally
             {
-                if (m_ScamParams != null)
-                    m_ScamParams = null;
+                if (m_ScanParams != null)
+                    m_ScanParams = null;
             }
             m_objMSGAnalyserReaderLogger.LogInformation("Out Scan method.");
             return l_bScan;
@@ -541,7 +541,7 @@ namespace TORTEZA.MsgEngine
                     if (m_bStopProcess == true)
                         break;
 
-                    if (!m_ScamParams.m_objScanType.Equals(ScanType.DEFERRED))
+                    if (!m_ScanParams.m_objScanType.Equals(ScanType.DEFERRED))
                       ScanFolderMails(l_sFolderId, m_ScannedFolders[l_sFolderId], ExtensionList);
                    
                     upto = upto + l_iPercentage;
@@ -2001,7 +2001,7 @@ namespace TORTEZA.MsgEngine
                                         }
                                         l_AttachObj.FileSize = (int)new FileInfo(l_AttachObj.Attachment_Path).Length;
 
-                                        if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
+                                        if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                                         {
                                             l_AttachObj.EmbeddedMessage = null;
 
@@ -2055,7 +2055,7 @@ namespace TORTEZA.MsgEngine
                             if (!l_bIsEmbedded)
                             {
                                 //Mail filter implementation.
-                                if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
+                                if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                                 {
                                     l_AttachObj.AsArray = null;
                                 }
@@ -2124,7 +2124,7 @@ namespace TORTEZA.MsgEngine
 
                             try
                             {
-                                if (l_AttachObj.AsArray == null && File.Exists(l_AttachObj.Attachment_Path) && !(m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter))
+                                if (l_AttachObj.AsArray == null && File.Exists(l_AttachObj.Attachment_Path) && !(m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter))
                                     l_AttachObj.AsArray = File.ReadAllBytes(l_AttachObj.Attachment_Path);
                             }
                             catch (Exception ex)
@@ -2496,7 +2496,7 @@ namespace TORTEZA.MsgEngine
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
                         l_strAttachment = p_chilkatMailObj.GetAttachmentData(l_Count);
                         //Mail filter implementation.
-                        if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
+                        if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                         {
                             l_objAttachment.AsArray = null;
                         }
@@ -2559,7 +2559,7 @@ namespace TORTEZA.MsgEngine
                         l_objAttachment.FileName = l_strAttFileName;
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
 
-                        if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
+                        if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                         {
                             l_objAttachment.AsArray = null;
                         }
@@ -2667,7 +2667,7 @@ namespace TORTEZA.MsgEngine
 
 
                             //Mail filter implementation.
-                            if (m_ScamParams != null && (m_ScamParams.m_objGetParams != null && m_ScamParams.m_objGetParams.AttachFilter != null) && m_ScamParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
+                            if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                             {
                                 l_objAttachment2.EmbeddedMessage = null;
                             }
