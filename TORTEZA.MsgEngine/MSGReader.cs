@@ -63,7 +63,7 @@ namespace TORTEZA.MsgEngine
 
         private string m_strCurrentFolderID = String.Empty;
         private string m_strViewType = String.Empty;
-        private FolderID m_strFolderId;
+        private FolderID m_objFolderId;
         protected bool m_StopFlag;
         private Guid m_readerId;
         protected ArrayList m_FolderObj;
@@ -623,7 +623,7 @@ namespace TORTEZA.MsgEngine
             return l_Result;
         }
 
-        private void ScanFolderMails(string folderIds, FolderEntry FolderPath)
+        private void ScanFolderMails(string p_strFolderId, FolderEntry p_objFolderEntry)
         {
             m_objMSGAnalyserReaderLogger.LogInformation("In ScanFolderMails method.");
             FolderID l_objFolderId = null;
@@ -637,16 +637,16 @@ namespace TORTEZA.MsgEngine
                 if (m_bStopProcess == true)
                     return;
 
-                if (Directory.Exists(FolderPath.FolderPath))
+                if (Directory.Exists(p_objFolderEntry.FolderPath))
                 {
-                    l_strMsgFiles = Directory.GetFiles(FolderPath.FolderPath, "*.msg");
-                    l_objFolderId = FolderID.GetFolderObject(folderIds);
+                    l_strMsgFiles = Directory.GetFiles(p_objFolderEntry.FolderPath, "*.msg");
+                    l_objFolderId = FolderID.GetFolderObject(p_strFolderId);
                     l_bHasFiles = true;
                 }
                 else
                 {
-                    l_strMsgFiles = new string[] { FolderPath.FolderPath.ToString() };
-                    l_objFolderId = FolderID.GetFolderObject(folderIds);
+                    l_strMsgFiles = new string[] { p_objFolderEntry.FolderPath.ToString() };
+                    l_objFolderId = FolderID.GetFolderObject(p_strFolderId);
                     l_bHasFiles = true;
                 }
 
@@ -662,8 +662,8 @@ namespace TORTEZA.MsgEngine
                             MailID l_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, l_strMailID);
                             l_strKey = l_objMailId.GetUniqueID();
 
-                            getMailObj(l_objMailId, FolderPath.folderEntryPath, l_strMsgFiles[count], true, true, false, 0);
-                            m_ScannedFolders[folderIds].MailList.Add(l_strKey, l_strMsgFiles[count]);
+                            getMailObj(l_objMailId, p_objFolderEntry.folderEntryPath, l_strMsgFiles[count], true, true, false, 0);
+                            m_ScannedFolders[p_strFolderId].MailList.Add(l_strKey, l_strMsgFiles[count]);
 
                         }
                         catch (Exception ex)
@@ -686,7 +686,7 @@ namespace TORTEZA.MsgEngine
         }
 
         object m_objLock = new object();
-        private void ScanFolderMails(string folderIds, FolderEntry FolderPath, List<string> pExtensionList)
+        private void ScanFolderMails(string p_strFolderId, FolderEntry p_objFolderEntry, List<string> pExtensionList)
         {
             m_objMSGAnalyserReaderLogger.LogInformation("In ScanFolderMails method.");
             string[] l_strMsgFiles = null;
@@ -695,12 +695,12 @@ namespace TORTEZA.MsgEngine
                 if (m_bStopProcess == true)
                     return;
 
-                if (Directory.Exists(FolderPath.FolderPath))
+                if (Directory.Exists(p_objFolderEntry.FolderPath))
                 {
                     for (int iLoop = 0; iLoop < pExtensionList.Count; iLoop++)
                     {
-                        l_strMsgFiles = Directory.GetFiles(FolderPath.FolderPath, "*" + pExtensionList[iLoop]);
-                        ScanMails(folderIds, FolderPath, l_strMsgFiles);
+                        l_strMsgFiles = Directory.GetFiles(p_objFolderEntry.FolderPath, "*" + pExtensionList[iLoop]);
+                        ScanMails(p_strFolderId, p_objFolderEntry, l_strMsgFiles);
                     }
                 }
             }
@@ -713,7 +713,7 @@ namespace TORTEZA.MsgEngine
             m_objMSGAnalyserReaderLogger.LogInformation("Out ScanFolderMails method.");
         }
 
-        private void ScanMails(string folderIds, FolderEntry FolderPath, string[] f_MsgFiles)
+        private void ScanMails(string p_strFolderId, FolderEntry p_objFolderEntry, string[] f_MsgFiles)
         {
             m_objMSGAnalyserReaderLogger.LogInformation("In ScanFolderMails method.");
             FolderID l_objFolderId = null;
@@ -724,9 +724,9 @@ namespace TORTEZA.MsgEngine
                 if (m_bStopProcess == true)
                     return;
 
-                if (Directory.Exists(FolderPath.FolderPath))
+                if (Directory.Exists(p_objFolderEntry.FolderPath))
                 {
-                    l_objFolderId = FolderID.GetFolderObject(folderIds);
+                    l_objFolderId = FolderID.GetFolderObject(p_strFolderId);
                     for (int i = 0; i < f_MsgFiles.Length; i++)
                     {
                         if (m_bStopProcess == true)
@@ -737,10 +737,10 @@ namespace TORTEZA.MsgEngine
                             l_strMailID = Guid.NewGuid().ToString();
                             MailID l_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, l_strMailID);
                             l_strKey = l_objMailId.GetUniqueID();
-                            getMailObj(l_objMailId, FolderPath.folderEntryPath, f_MsgFiles[i], true, true,false,0);
+                            getMailObj(l_objMailId, p_objFolderEntry.folderEntryPath, f_MsgFiles[i], true, true,false,0);
                             lock (m_objLock)
                             {
-                                m_ScannedFolders[folderIds].MailList.Add(l_strKey, f_MsgFiles[i]);
+                                m_ScannedFolders[p_strFolderId].MailList.Add(l_strKey, f_MsgFiles[i]);
                             }
                         }
                         catch (Exception ex)
@@ -1050,7 +1050,7 @@ namespace TORTEZA.MsgEngine
         public void GetFolderItem(Object p_objFolderID)
         {
             FolderID p_objFolderId = (FolderID)p_objFolderID;
-            m_strFolderId = p_objFolderId;
+            m_objFolderId = p_objFolderId;
             Folder l_objFolder = null;
             Mail p_objMail = null;
             FolderEntry l_entry = null;
@@ -1217,7 +1217,7 @@ namespace TORTEZA.MsgEngine
         {
             Mail l_MailObj = null;
             MapiMessage l_asposeMailObj = null;
-            byte[] l_strMsgArray = null;
+            byte[] l_arrMsg = null;
             bool IsMailFilterapplied = false;
             SysReader2CommanMethods l_objSysReader2Common = null;
 
@@ -1254,11 +1254,11 @@ namespace TORTEZA.MsgEngine
                     string l_strMimeText = string.Empty;
                     try
                     {
-                        l_strMsgArray = File.ReadAllBytes(p_strMsgFilePath);
-                        if (l_strMsgArray != null)
+                        l_arrMsg = File.ReadAllBytes(p_strMsgFilePath);
+                        if (l_arrMsg != null)
                         {
-                            l_strMimeText = Encoding.UTF8.GetString(l_strMsgArray);
-                            l_strMsgArray = null;
+                            l_strMimeText = Encoding.UTF8.GetString(l_arrMsg);
+                            l_arrMsg = null;
                             l_chilkatMailObj = new Chilkat.Email();
                             l_MailObj = new Mail();
                             l_MailObj.m_strFolderPath = p_folderId;
@@ -1277,7 +1277,7 @@ namespace TORTEZA.MsgEngine
                         m_objMSGAnalyserReaderLogger.LogError(CLASS_NAME, "getMailObj", ex.StackTrace);
                         m_objMSGAnalyserReaderLogger.LogError(CLASS_NAME, "getMailObjChlkt failed for MSG :", p_strMsgFilePath);
                     }
-                    l_strMsgArray = null;
+                    l_arrMsg = null;
                     l_chilkatMailObj = null;
                     l_strMimeText = null;
                 }
@@ -1384,8 +1384,8 @@ namespace TORTEZA.MsgEngine
             }
             finally
             {
-                if (l_strMsgArray != null)
-                    l_strMsgArray = null;
+                if (l_arrMsg != null)
+                    l_arrMsg = null;
 
                 GC.Collect();
             }
@@ -1432,7 +1432,7 @@ namespace TORTEZA.MsgEngine
             m_objMSGAnalyserReaderLogger.LogInformation("---in getMailObj");
             Mail l_MailObj = null;
             MapiMessage l_asposeMailObj = null;
-            byte[] l_strMsgArray = null;
+            byte[] l_arrMsg = null;
             MailManipulator l_mailMan = null;
             string l_strMimeText = null;
             bool IsMailFilterapplied = false;
@@ -1493,10 +1493,10 @@ namespace TORTEZA.MsgEngine
                     Chilkat.Email l_chilkatMailObj = null;
                     try
                     {
-                        l_strMsgArray = File.ReadAllBytes(p_strMsgFilePath);
-                        if (l_strMsgArray != null)
+                        l_arrMsg = File.ReadAllBytes(p_strMsgFilePath);
+                        if (l_arrMsg != null)
                         {
-                            l_strMimeText = Encoding.UTF8.GetString(l_strMsgArray);
+                            l_strMimeText = Encoding.UTF8.GetString(l_arrMsg);
                             l_chilkatMailObj = new Chilkat.Email();
                             l_MailObj = new Mail();
                             l_MailObj.m_strFolderPath = FolderPath;
@@ -1518,7 +1518,7 @@ namespace TORTEZA.MsgEngine
                     {
                         l_chilkatMailObj = null;
                         l_strMimeText = null;
-                        l_strMsgArray = null;
+                        l_arrMsg = null;
                     }
                 }
                 finally
@@ -1644,8 +1644,8 @@ namespace TORTEZA.MsgEngine
             }
             finally
             {
-                if (l_strMsgArray != null)
-                    l_strMsgArray = null;
+                if (l_arrMsg != null)
+                    l_arrMsg = null;
                 GC.Collect();
             }
 
@@ -1674,7 +1674,7 @@ namespace TORTEZA.MsgEngine
 
                 if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                 {
-                    l_TempMailObj.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
+                    l_TempMailObj.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
 
                 }
                 else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -1964,7 +1964,7 @@ namespace TORTEZA.MsgEngine
 
                                         if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                                         {
-                                            l_AttachObj.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count.ToString());
+                                            l_AttachObj.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count.ToString());
 
                                         }
                                         else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -2016,7 +2016,7 @@ namespace TORTEZA.MsgEngine
 
                                             if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                                             {
-                                                l_objEmbededMail.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID);
+                                                l_objEmbededMail.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID);
 
                                             }
                                             else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -2066,7 +2066,7 @@ namespace TORTEZA.MsgEngine
                                 l_AttachObj.FileNameLong = l_attachment.LongFileName;
                                 if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                                 {
-                                    l_AttachObj.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count.ToString());
+                                    l_AttachObj.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count.ToString());
 
                                 }
                                 else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -2333,7 +2333,7 @@ namespace TORTEZA.MsgEngine
         {
 
             Mail l_Mailobj = null;
-            byte[] l_strAttachment = null;
+            byte[] l_arrAttachment = null;
             try
             {
                 l_Mailobj = new Mail();
@@ -2341,7 +2341,7 @@ namespace TORTEZA.MsgEngine
 
                 if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                 {
-                    l_Mailobj.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
+                    l_Mailobj.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
                 }
                 else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
                 {
@@ -2494,16 +2494,16 @@ namespace TORTEZA.MsgEngine
           
                         l_objAttachment.FileName = l_strAttFileName;
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                        l_strAttachment = p_chilkatMailObj.GetAttachmentData(l_Count);
+                        l_arrAttachment = p_chilkatMailObj.GetAttachmentData(l_Count);
                         //Mail filter implementation.
                         if (m_ScanParams != null && (m_ScanParams.m_objGetParams != null && m_ScanParams.m_objGetParams.AttachFilter != null) && m_ScanParams.m_objGetParams.AttachFilter.ExcludeAll && p_IsApplyAttachmentFilter)
                         {
                             l_objAttachment.AsArray = null;
                         }
                         else
-                            l_objAttachment.AsArray = l_strAttachment;
+                            l_objAttachment.AsArray = l_arrAttachment;
 
-                        l_objAttachment.FileSize = l_strAttachment.Length;
+                        l_objAttachment.FileSize = l_arrAttachment.Length;
                         l_objAttachment.DisplayName = l_strAttFileName;
                         l_objAttachment.ContentID = p_chilkatMailObj.GetAttachmentContentID(l_Count);
 
@@ -2511,7 +2511,7 @@ namespace TORTEZA.MsgEngine
 
                         if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                         {
-                            l_objAttachment.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
+                            l_objAttachment.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
                         }
                         else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
                         {
@@ -2525,7 +2525,7 @@ namespace TORTEZA.MsgEngine
 
                         l_Mailobj.Attachments.Add(l_objAttachment);
                         l_Count2++;
-                        l_strAttachment = null;
+                        l_arrAttachment = null;
                         m_objMSGAnalyserReaderLogger.LogInformation(" FileName--" + l_strAttFileName);
                             }
                             catch (Exception ex)
@@ -2555,7 +2555,7 @@ namespace TORTEZA.MsgEngine
 
                         //Get Attachment
                         String l_strAttFileName = p_chilkatMailObj.GetRelatedFilename(l_Count);
-                        l_strAttachment = p_chilkatMailObj.GetRelatedData(l_Count);
+                        l_arrAttachment = p_chilkatMailObj.GetRelatedData(l_Count);
                         l_objAttachment.FileName = l_strAttFileName;
                         l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
 
@@ -2564,15 +2564,15 @@ namespace TORTEZA.MsgEngine
                             l_objAttachment.AsArray = null;
                         }
                         else
-                            l_objAttachment.AsArray = l_strAttachment;
+                            l_objAttachment.AsArray = l_arrAttachment;
 
-                        l_objAttachment.FileSize = l_strAttachment.Length;
+                        l_objAttachment.FileSize = l_arrAttachment.Length;
                         l_objAttachment.DisplayName = l_strAttFileName;
                         l_objAttachment.ContentID = p_chilkatMailObj.GetRelatedContentID(l_Count);
                         l_objAttachment.Hidden = true;
                         if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                         {
-                            l_objAttachment.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
+                            l_objAttachment.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
 
                         }
                         else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -2598,7 +2598,7 @@ namespace TORTEZA.MsgEngine
 
 
                 //Att msg
-                l_strAttachment = null;
+                l_arrAttachment = null;
                 Chilkat.Email l_oAttMsg = null;
                 Mail l_mailAttMsg = null;
                 Attachment l_objAttachment2 = null;
@@ -2648,7 +2648,7 @@ namespace TORTEZA.MsgEngine
 
                             if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                             {
-                                l_mailAttMsg.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
+                                l_mailAttMsg.m_objMailID = new MailID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, p_MailObj.m_strFolderPath, p_MailObj.m_objMailID.m_strMailID);
                             }
                             else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
                             {
@@ -2678,7 +2678,7 @@ namespace TORTEZA.MsgEngine
 
                             if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && p_MailObj.m_objMailID.m_objFolderID == null)
                             {
-                                l_objAttachment2.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_strFolderId.m_objMailboxId.m_strMailboxID, m_strFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
+                                l_objAttachment2.Attachment_ID = new AttachmentID(m_mailBoxId.m_strReaderID, m_objFolderId.m_objMailboxId.m_strMailboxID, m_objFolderId.m_strFolderID, p_MailObj.m_objMailID.m_strMailID, l_Count2.ToString());
 
                             }
                             else if (m_strViewType != null && m_strViewType.Equals("Folder Explorer") && !string.IsNullOrEmpty(p_MailObj.m_objMailID.m_objFolderID.m_strFolderID))
@@ -2721,7 +2721,7 @@ namespace TORTEZA.MsgEngine
                     p_chilkatMailObj.Dispose();
                     p_chilkatMailObj = null;
                 }
-                l_strAttachment = null;
+                l_arrAttachment = null;
             }
 
             p_MailObj = l_Mailobj;
@@ -2862,12 +2862,12 @@ namespace TORTEZA.MsgEngine
                         for (int l_Count = 0; l_Count < l_mail.NumAttachments; l_Count++)
                         {
                             String l_strAttFileName = l_mail.GetAttachmentFilename(l_Count);
-                            byte[] l_strAttachment = l_mail.GetAttachmentData(l_Count);
+                            byte[] l_arrAttachment = l_mail.GetAttachmentData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = l_mail.GetAttachmentContentID(l_Count);
                             l_objAttachment.Hidden = false;
@@ -2893,12 +2893,12 @@ namespace TORTEZA.MsgEngine
                         for (int l_Count = 0; l_Count < l_mail.NumRelatedItems; l_Count++)
                         {
                             String l_strAttFileName = l_mail.GetRelatedFilename(l_Count);
-                            byte[] l_strAttachment = l_mail.GetRelatedData(l_Count);
+                            byte[] l_arrAttachment = l_mail.GetRelatedData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = l_mail.GetRelatedContentID(l_Count);
                             l_objAttachment.Hidden = true;
@@ -3138,7 +3138,7 @@ namespace TORTEZA.MsgEngine
 
 
 
-        public uint GetDistributionItemsList(GetParams p_objGetParams, DistributionListID[] p_objMailId)
+        public uint GetDistributionItemsList(GetParams p_objGetParams, DistributionListID[] p_objDistributionListIDs)
         {
             throw new System.NotSupportedException();
         }
@@ -3163,11 +3163,11 @@ namespace TORTEZA.MsgEngine
             throw new System.NotSupportedException();
         }
 
-        public uint GetMailList(GetParams p_objGetParams, MailID[] p_objMailId)
+        public uint GetMailList(GetParams p_objGetParams, MailID[] p_objMailIds)
         {
             uint l_iCount = 0;
             Mail p_objMail = null;
-            foreach (MailID p_objMailID in p_objMailId)
+            foreach (MailID p_objMailID in p_objMailIds)
             {
                 p_objMail = GetMail(p_objGetParams, p_objMailID);
                 if (p_objMail != null)
@@ -3187,12 +3187,12 @@ namespace TORTEZA.MsgEngine
         /// <param name="p_objGetParams">get params containing the filter which is to be used</param>
         /// <param name="p_objFolderIds">Id of the folder</param>
         /// <returns>count of messages processed</returns>
-        public uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderIds)
+        public uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderId)
         {
             Folder l_objFolder = null;
             Mail l_objMail = null;
             m_objGetParams = p_objGetParams;
-            m_strFolderId = p_objFolderIds;
+            m_objFolderId = p_objFolderId;
             if (m_StopFlag)
             {
                 m_StopFlag = false;
@@ -3202,19 +3202,19 @@ namespace TORTEZA.MsgEngine
             uint l_uiMailCount = 0;
             try
             {
-                if (p_objFolderIds is MessageId)//To retrieve items associated with search folder messages view
+                if (p_objFolderId is MessageId)//To retrieve items associated with search folder messages view
                 {
-                    MessageId l_objMessageId = (p_objFolderIds as MessageId);
-                    string l_strFolderID = l_objMessageId.m_strFolderPath;
-                    if (System.IO.Directory.Exists(l_strFolderID))
+                    MessageId l_objMessageId = (p_objFolderId as MessageId);
+                    string l_strFolderPath = l_objMessageId.m_strFolderPath;
+                    if (System.IO.Directory.Exists(l_strFolderPath))
                     {
-                        string[] msgFiles = System.IO.Directory.GetFiles(l_strFolderID, "*.msg");
+                        string[] msgFiles = System.IO.Directory.GetFiles(l_strFolderPath, "*.msg");
                         l_uiMailCount = (uint)msgFiles.Length;
                         for (int i = 0; i < msgFiles.Length; i++)
                         {
                             try
                             {
-                                l_objMail = getMailObj(msgFiles[i], p_objFolderIds.m_strFolderID, true);
+                                l_objMail = getMailObj(msgFiles[i], p_objFolderId.m_strFolderID, true);
                             }
                             catch (Exception ex)
                             {
@@ -3228,20 +3228,20 @@ namespace TORTEZA.MsgEngine
                 else//to retrieve items from real folder
                 {
 #pragma warning disable 612, 618
-                    if (m_ObjScanType == ScanType.DEFERRED && m_ScannedFolders[m_strFolderId.GetUniqueFolderID()].MailList.Count == 0)
+                    if (m_ObjScanType == ScanType.DEFERRED && m_ScannedFolders[m_objFolderId.GetUniqueFolderID()].MailList.Count == 0)
 #pragma warning restore 612, 618
                     {
-                        ScanFolderMails(m_strFolderId.GetUniqueFolderID(), m_ScannedFolders[m_strFolderId.GetUniqueFolderID()], ExtensionList);
-                        l_uiMailCount = (uint)m_ScannedFolders[m_strFolderId.GetUniqueFolderID()].MailList.Count;
+                        ScanFolderMails(m_objFolderId.GetUniqueFolderID(), m_ScannedFolders[m_objFolderId.GetUniqueFolderID()], ExtensionList);
+                        l_uiMailCount = (uint)m_ScannedFolders[m_objFolderId.GetUniqueFolderID()].MailList.Count;
                     }
                     else
                     {
-                        l_uiMailCount = (uint)GetScannedFolderItems(p_objFolderIds);
+                        l_uiMailCount = (uint)GetScannedFolderItems(p_objFolderId);
                     }
                     if (eFolderItemsCompletion != null)
                     {
                         ClsFolderCompletion l_objClsFolderCompletion = new ClsFolderCompletion();
-                        l_objClsFolderCompletion.m_objFolderID = p_objFolderIds;
+                        l_objClsFolderCompletion.m_objFolderID = p_objFolderId;
                         l_objClsFolderCompletion.m_uiFolderItemsCnt = l_uiMailCount;
                         eFolderItemsCompletion(l_objClsFolderCompletion);
                     }
@@ -3499,12 +3499,12 @@ namespace TORTEZA.MsgEngine
                         {
                             //Get Attachment
                             String l_strAttFileName = l_mail.GetAttachmentFilename(l_Count);
-                            byte[] l_strAttachment = l_mail.GetAttachmentData(l_Count);
+                            byte[] l_arrAttachment = l_mail.GetAttachmentData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = l_mail.GetAttachmentContentID(l_Count);
                             l_objAttachment.Hidden = false;
@@ -3534,12 +3534,12 @@ namespace TORTEZA.MsgEngine
                         {
                             //Get Attachment
                             String l_strAttFileName = l_mail.GetRelatedFilename(l_Count);
-                            byte[] l_strAttachment = l_mail.GetRelatedData(l_Count);
+                            byte[] l_arrAttachment = l_mail.GetRelatedData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = l_mail.GetRelatedContentID(l_Count);
                             l_objAttachment.Hidden = true;
@@ -3715,12 +3715,12 @@ namespace TORTEZA.MsgEngine
                         {
                             //Get Attachment
                             String l_strAttFileName = p_objChilkatMail.GetAttachmentFilename(l_Count);
-                            byte[] l_strAttachment = p_objChilkatMail.GetAttachmentData(l_Count);
+                            byte[] l_arrAttachment = p_objChilkatMail.GetAttachmentData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = p_objChilkatMail.GetAttachmentContentID(l_Count);
                             l_objAttachment.Hidden = false;
@@ -3764,12 +3764,12 @@ namespace TORTEZA.MsgEngine
                         {
                             //Get Attachment
                             String l_strAttFileName = p_objChilkatMail.GetRelatedFilename(l_Count);
-                            byte[] l_strAttachment = p_objChilkatMail.GetRelatedData(l_Count);
+                            byte[] l_arrAttachment = p_objChilkatMail.GetRelatedData(l_Count);
                             l_objAttachment = new Attachment();
                             l_objAttachment.FileName = l_strAttFileName;
                             l_objAttachment.Extension = Path.GetExtension(l_strAttFileName);
-                            l_objAttachment.AsArray = l_strAttachment;
-                            l_objAttachment.FileSize = l_strAttachment.Length;
+                            l_objAttachment.AsArray = l_arrAttachment;
+                            l_objAttachment.FileSize = l_arrAttachment.Length;
                             l_objAttachment.DisplayName = l_strAttFileName;
                             l_objAttachment.ContentID = p_objChilkatMail.GetRelatedContentID(l_Count);
                             l_objAttachment.Hidden = true;

@@ -57,13 +57,13 @@ namespace TORTEZA.Reader.Reader2
     public interface IReader2
     {
         uint GetContactList(GetParams p_objGetParams, ContactID[] p_objContactIDs);
-        uint GetDistributionItemsList(GetParams p_objGetParams, DistributionListID[] p_objMailId);
+        uint GetDistributionItemsList(GetParams p_objGetParams, DistributionListID[] p_objDistributionListIDs);
         uint GetCalendarList(GetParams p_objGetParams, AppointmentID[] p_objCalendarIDs);
         uint GetNoteList(GetParams p_objGetParams, NoteID[] p_objNotesIDs);
         uint GetTaskList(GetParams p_objGetParams, TaskID[] p_objTaskIDs);
         uint GetJournalList(GetParams p_objGetParams, JournalID[] p_objJournalIDs);
-        uint GetMailList(GetParams p_objGetParams, MailID[] p_objMailId);
-        uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderIds);
+        uint GetMailList(GetParams p_objGetParams, MailID[] p_objMailIds);
+        uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderId);
         JournalItem GetJournal(GetParams p_objGetParams, JournalID p_objJournalID);
         NoteItem GetNote(GetParams p_objGetParams, NoteID p_objNoteID);
         TaskItem GetTask(GetParams p_objGetParams, TaskID p_objTaskID);
