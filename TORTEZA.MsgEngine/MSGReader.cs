@@ -437,8 +437,8 @@ namespace TORTEZA.MsgEngine
         private bool FileScan()
         {
             bool l_bRetVal = false;
-            SysMessagingItems.Folder p_objFolder = null;
-            Mail p_objMail = null;
+            SysMessagingItems.Folder l_objFolder = null;
+            Mail l_objMail = null;
             FolderID l_objFolderId = null;
             string l_strFolderPath = null;
             string l_strValidFolderPath = null;
@@ -477,25 +477,25 @@ namespace TORTEZA.MsgEngine
                 l_objFolderId = new FolderID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, Guid.NewGuid().ToString());
 
                 //create a folder object
-                p_objFolder = new SysMessagingItems.Folder(l_objFolderId, m_Mailbox.m_strMailboxName, m_Mailbox.m_objMailboxID.m_strMailboxID, l_strFolderPath);
-                p_objFolder.m_FolderType = FolderType.generalfolder;
+                l_objFolder = new SysMessagingItems.Folder(l_objFolderId, m_Mailbox.m_strMailboxName, m_Mailbox.m_objMailboxID.m_strMailboxID, l_strFolderPath);
+                l_objFolder.m_FolderType = FolderType.generalfolder;
                 //get folder path and create Folder obj
                 l_strValidFolderPath = RemoveInvalidChar(l_strFolderPath);
-                p_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + l_strValidFolderPath + FOLDER_PATH_SEP;
+                l_objFolder.m_folderPath = MAILBOX_PATH_SEP + m_Mailbox.m_strMailboxName + FOLDER_PATH_SEP + l_strValidFolderPath + FOLDER_PATH_SEP;
                 m_dTblFolders.Rows.Add(l_objFolderId.m_strFolderID);
-                m_FolderObj.Add(p_objFolder);
+                m_FolderObj.Add(l_objFolder);
                 if (this.eGetFolder != null)
-                    this.eGetFolder(p_objFolder);
+                    this.eGetFolder(l_objFolder);
                 //register the folder, its entry path being the file itself, so the on-demand calls find it
                 FolderEntry l_Entry = new FolderEntry();
-                l_Entry.folder = p_objFolder;
+                l_Entry.folder = l_objFolder;
                 l_Entry.FolderPath = m_strMSGFolderPathForMSG;
-                l_Entry.folderEntryPath = p_objFolder.m_folderPath;
+                l_Entry.folderEntryPath = l_objFolder.m_folderPath;
                 m_ScannedFolders[l_objFolderId.GetUniqueFolderID()] = l_Entry;
 
-                MailID p_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, Guid.NewGuid().ToString());
-                p_objMail = getMailObj(p_objMailId, p_objFolder.m_folderPath, m_strMSGFolderPathForMSG, true, true,false,0);
-                l_Entry.MailList.Add(p_objMailId.GetUniqueID(), m_strMSGFolderPathForMSG);
+                MailID l_objMailId = new MailID(m_Mailbox.m_objMailboxID.m_strReaderID, m_Mailbox.m_objMailboxID.m_strMailboxID, l_objFolderId.m_strFolderID, Guid.NewGuid().ToString());
+                l_objMail = getMailObj(l_objMailId, l_objFolder.m_folderPath, m_strMSGFolderPathForMSG, true, true,false,0);
+                l_Entry.MailList.Add(l_objMailId.GetUniqueID(), m_strMSGFolderPathForMSG);
                 if (this.eUpdatePercentage != null)
                     this.eUpdatePercentage(100);
                 // if we have to stop process.
@@ -917,7 +917,7 @@ namespace TORTEZA.MsgEngine
         /// <returns>The Mail object with the properties set</returns>
         private Mail ProcessMail(MailID p_objMailId, GetParams p_oGetParam)
         {
-            Mail p_objMail = null;
+            Mail l_objMail = null;
             FolderEntry l_entry = null;
             string l_s_FolderId = null;
             string l_sUnqMailID = null;
@@ -930,12 +930,12 @@ namespace TORTEZA.MsgEngine
                     if (l_entry != null && !string.IsNullOrEmpty(l_entry.FolderPath))
                     {
                         if (l_entry.MailList.ContainsKey(l_sUnqMailID))//Check has file folder
-                            p_objMail = getMailObj(p_objMailId, l_entry.folderEntryPath, l_entry.MailList[l_sUnqMailID], false,false,false,0);
+                            l_objMail = getMailObj(p_objMailId, l_entry.folderEntryPath, l_entry.MailList[l_sUnqMailID], false,false,false,0);
                         else
-                            p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objMailId.m_strMailID), p_objMailId.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                            l_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objMailId.m_strMailID), p_objMailId.m_objFolderID.m_strFolderID, false);// This is a file scan.
                     }
                     else if (m_ScannedFolders.TryGetValue(p_objMailId.m_objFolderID.m_strFolderID, out l_entry))
-                        p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objMailId.m_strMailID), p_objMailId.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                        l_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objMailId.m_strMailID), p_objMailId.m_objFolderID.m_strFolderID, false);// This is a file scan.
                 }
                 else
                     throw new Exception("Folder id not found.");
@@ -944,7 +944,7 @@ namespace TORTEZA.MsgEngine
             {
                 m_objMSGAnalyserReaderLogger.LogError(CLASS_NAME, "ProcessMail", ex.Message);
             }
-            return p_objMail;
+            return l_objMail;
         }
 
         /// <summary>
@@ -965,8 +965,8 @@ namespace TORTEZA.MsgEngine
         /// <returns></returns>
         public Attachment GetAttachment(AttachmentID p_objAttachmentId)
         {
-            Mail p_objMail = null;
-            Attachment p_objAttachment = null;
+            Mail l_objMail = null;
+            Attachment l_objAttachment = null;
             FolderEntry l_entry = null;
             string l_s_FolderId = null;
             string l_sUnqMailID = null;
@@ -981,18 +981,18 @@ namespace TORTEZA.MsgEngine
                     if (l_entry != null && !string.IsNullOrEmpty(l_entry.FolderPath))
                     {
                         if (m_ScannedFolders[l_s_FolderId].MailList != null && m_ScannedFolders[l_s_FolderId].MailList.ContainsKey(l_sUnqMailID))//Check has file folder
-                            p_objMail = getMailObj((MailID)p_objAttachmentId.m_objItemID, l_entry.folderEntryPath, l_entry.MailList[l_sUnqMailID], false, false, true, attachmentNumber);
+                            l_objMail = getMailObj((MailID)p_objAttachmentId.m_objItemID, l_entry.folderEntryPath, l_entry.MailList[l_sUnqMailID], false, false, true, attachmentNumber);
                         else
-                            p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                            l_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
                     }
                     else if (m_ScannedFolders.TryGetValue(p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, out l_entry))
-                        p_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
+                        l_objMail = getMailObj(Path.Combine(l_entry.FolderPath, p_objAttachmentId.m_objItemID.m_strGenericID), p_objAttachmentId.m_objItemID.m_objFolderID.m_strFolderID, false);// This is a file scan.
                 }
                 else
                     throw new Exception("Folder id not found.");
-                if (p_objMail != null)
+                if (l_objMail != null)
                 {
-                    p_objAttachment = (Attachment)p_objMail.Attachments[attachmentNumber];
+                    l_objAttachment = (Attachment)l_objMail.Attachments[attachmentNumber];
                 }
                 else
                     return null;
@@ -1004,13 +1004,13 @@ namespace TORTEZA.MsgEngine
             }
             finally
             {
-                p_objMail = null;
+                l_objMail = null;
                 l_entry = null;
                 l_s_FolderId = null;
                 l_sUnqMailID = null;
             }
 
-            return p_objAttachment;
+            return l_objAttachment;
         }
         /// <summary>
         /// Returns atleast one MAIL(at least one because of Reader Parallelism), given a list of MailIds.
@@ -1049,13 +1049,13 @@ namespace TORTEZA.MsgEngine
         /// <param name="p_objFolderID"></param>
         public void GetFolderItem(Object p_objFolderID)
         {
-            FolderID p_objFolderId = (FolderID)p_objFolderID;
-            m_objFolderId = p_objFolderId;
+            FolderID l_objFolderId = (FolderID)p_objFolderID;
+            m_objFolderId = l_objFolderId;
             Folder l_objFolder = null;
-            Mail p_objMail = null;
+            Mail l_objMail = null;
             FolderEntry l_entry = null;
             string[] msgFiles = null;
-            m_strCurrentFolderID = p_objFolderId.m_strFolderID;
+            m_strCurrentFolderID = l_objFolderId.m_strFolderID;
             if (m_StopFlag)
             {
                 m_StopFlag = false;
@@ -1063,10 +1063,10 @@ namespace TORTEZA.MsgEngine
             uint l_uiMailCount = 0;
             try
             {
-                if (p_objFolderId is MessageId)//To retrieve items associated with search folder messages view
+                if (l_objFolderId is MessageId)//To retrieve items associated with search folder messages view
                 {
-                    MessageId l_objMessageId = (p_objFolderId as MessageId);
-                    string l_strFolderID = p_objFolderId.GetUniqueFolderID();
+                    MessageId l_objMessageId = (l_objFolderId as MessageId);
+                    string l_strFolderID = l_objFolderId.GetUniqueFolderID();
 
                     if (m_ScannedFolders != null && (!m_ScannedFolders.ContainsKey(l_objMessageId.m_strFolderID)))
                     {
@@ -1075,7 +1075,7 @@ namespace TORTEZA.MsgEngine
                         l_Entry.FolderPath = l_objMessageId.m_strFolderPath;
                         if (m_strViewType.Equals("Folder Explorer"))
                         {
-                            SysMessagingItems.Folder l_objNewFolder = new SysMessagingItems.Folder(p_objFolderId, p_objFolderId.m_objMailboxId.m_strMailboxID, p_objFolderId.m_objMailboxId.m_strMailboxID, l_objMessageId.m_strFolderPath);
+                            SysMessagingItems.Folder l_objNewFolder = new SysMessagingItems.Folder(l_objFolderId, l_objFolderId.m_objMailboxId.m_strMailboxID, l_objFolderId.m_objMailboxId.m_strMailboxID, l_objMessageId.m_strFolderPath);
                             l_Entry.folder = l_objNewFolder;
                             l_Entry.folderEntryPath = l_objNewFolder.m_folderPath;
                         }
@@ -1108,13 +1108,13 @@ namespace TORTEZA.MsgEngine
                                 {
                                     break;
                                 }
-                                p_objMail = getMailObj(msgFiles[i], l_objMessageId.m_strFolderID, true);
+                                l_objMail = getMailObj(msgFiles[i], l_objMessageId.m_strFolderID, true);
                                 if (!m_strCurrentFolderID.Equals(l_objMessageId.m_strFolderID))
                                 {
                                     l_uiMailCount = 0;
                                     break;
                                 }
-                                if (p_objMail != null)
+                                if (l_objMail != null)
                                     l_uiMailCount++;
                             }
                             catch (Exception ex)
@@ -1136,12 +1136,12 @@ namespace TORTEZA.MsgEngine
                 else//to retrieve items from real folder
                 {
 
-                    l_uiMailCount = (uint)GetScannedFolderItems(p_objFolderId);
+                    l_uiMailCount = (uint)GetScannedFolderItems(l_objFolderId);
 
                     if (eFolderItemsCompletion != null)
                     {
                         ClsFolderCompletion l_objClsFolderCompletion = new ClsFolderCompletion();
-                        l_objClsFolderCompletion.m_objFolderID = p_objFolderId;
+                        l_objClsFolderCompletion.m_objFolderID = l_objFolderId;
                         l_objClsFolderCompletion.m_uiFolderItemsCnt = l_uiMailCount;
                         eFolderItemsCompletion(l_objClsFolderCompletion);
                     }
@@ -1158,9 +1158,9 @@ namespace TORTEZA.MsgEngine
                 {
                     l_objFolder = null;
                 }
-                if (p_objMail != null)
+                if (l_objMail != null)
                 {
-                    p_objMail = null;
+                    l_objMail = null;
                 }
                 if (l_entry != null)
                 {
@@ -3166,15 +3166,15 @@ namespace TORTEZA.MsgEngine
         public uint GetMailList(GetParams p_objGetParams, MailID[] p_objMailIds)
         {
             uint l_iCount = 0;
-            Mail p_objMail = null;
-            foreach (MailID p_objMailID in p_objMailIds)
+            Mail l_objMail = null;
+            foreach (MailID l_objMailID in p_objMailIds)
             {
-                p_objMail = GetMail(p_objGetParams, p_objMailID);
-                if (p_objMail != null)
+                l_objMail = GetMail(p_objGetParams, l_objMailID);
+                if (l_objMail != null)
                 {
                     l_iCount++;
                     if (this.eGetMail != null)
-                        this.eGetMail(p_objMail);
+                        this.eGetMail(l_objMail);
                 }
             }
             return l_iCount;
