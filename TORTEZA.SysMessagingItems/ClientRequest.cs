@@ -1,11 +1,7 @@
-using TORTEZA.SysMessagingItems;
-
-
 namespace TORTEZA.SysMessagingItems
 {
     /// <summary>
-    /// Holds only constant tags; each starts with a colon, and the region name says they identify
-    /// the client request folder name.
+    /// Tags of the client requests, each starting with a colon
     /// </summary>
     public class ClientRequest
     {
@@ -25,8 +21,7 @@ namespace TORTEZA.SysMessagingItems
         #endregion
 
         /// <summary>
-        /// PARAMS sits outside the folder-name region, so it marks parameters rather than naming a
-        /// request.
+        /// Marks the parameters of a request
         /// </summary>
         public const string PARAMS = ":PARAMS";
 
